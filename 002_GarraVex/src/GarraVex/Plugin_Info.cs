@@ -54,7 +54,7 @@ namespace GarraVex
             string FileLocation;
             // Admin installs keep the file under the program files location; other installs use
             // the current user's temp folder. Both use the same file name.
-            if (UpdaterServiceUtility.NativeUpdaterHelper.IsPreviousAdminInstall())
+            if (NativeReceiverUpdaterHelper.NativeUpdaterHelper.IsPreviousAdminInstall())
             {
                 FileLocation = cwaHelper.GetProgramFilesObrotroLocation();
             }

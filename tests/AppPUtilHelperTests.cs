@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using AppPUtilDotNetHelper;
 using Microsoft.Win32;
 using Xunit;
@@ -14,15 +15,15 @@ namespace Tests
             {
                 AppPUtilHelper helper = AppPUtilHelper.GetAppPUtilHelper();
                 Environment.SetEnvironmentVariable("AppPSdkIsAppProtectionRunning", "1");
-                Environment.SetEnvironmentVariable("AppPSdkCommunicateToUpdaterService", "1");
+                Environment.SetEnvironmentVariable("AppPSdkCommunicateToUpdaterService", "0");
                 bool runningBefore = helper.AppPSdkIsAppProtectionRunning(), updaterBefore = helper.AppPSdkCommunicateToUpdaterService();
                 bool init = helper.Init(Fresh.Stubs + "/");
                 bool runningOn = helper.AppPSdkIsAppProtectionRunning(), updaterOn = helper.AppPSdkCommunicateToUpdaterService();
                 Environment.SetEnvironmentVariable("AppPSdkIsAppProtectionRunning", "0");
-                Environment.SetEnvironmentVariable("AppPSdkCommunicateToUpdaterService", "0");
+                Environment.SetEnvironmentVariable("AppPSdkCommunicateToUpdaterService", "1");
                 Fresh.Return(runningBefore, updaterBefore, init, runningOn, updaterOn, helper.AppPSdkIsAppProtectionRunning(), helper.AppPSdkCommunicateToUpdaterService());
             });
-            Assert.Equal(new object[] { false, false, true, true, true, false, false }, r);
+            Assert.Equal(new object[] { false, false, true, true, false, false, true }, r);
         }
 
         [Fact]
@@ -45,7 +46,7 @@ namespace Tests
         [Fact]
         public void InitFailsForAFolderWithoutTheLibrary()
         {
-            Assert.Equal(false, Fresh.Run(() => Fresh.Return(AppPUtilHelper.GetAppPUtilHelper().Init(Fresh.NewFolder() + "/")))[0]);
+            Assert.Equal(false, Fresh.Run(() => Fresh.Return(AppPUtilHelper.GetAppPUtilHelper().Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/")))[0]);
         }
     }
 }

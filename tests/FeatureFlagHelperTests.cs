@@ -52,7 +52,7 @@ namespace Tests
         [Fact]
         public void InitWithoutPathLoadsFromTheReceiverFolderOfTheInstallFolder()
         {
-            string install = Fresh.NewFolder();
+            string install = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(Path.Combine(install, Helper.Receiver));
             File.Copy(Path.Combine(Fresh.Stubs, "FeatureFlagHelper.dll"), Path.Combine(install, Helper.Receiver, "FeatureFlagHelper.dll"));
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Helper.CWARegistryLocation))
@@ -73,7 +73,7 @@ namespace Tests
         [Fact]
         public void InitFailsForAFolderWithoutTheLibrary()
         {
-            Assert.Equal(false, Fresh.Run(() => Fresh.Return(Helper.GetFeatureFlagHelper().Init(Fresh.NewFolder())))[0]);
+            Assert.Equal(false, Fresh.Run(() => Fresh.Return(Helper.GetFeatureFlagHelper().Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()))))[0]);
         }
     }
 }

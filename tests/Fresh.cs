@@ -44,12 +44,5 @@ namespace Tests
                 throw new DirectoryNotFoundException("stubs/bin: run stubs/build.sh first");
             }
         }
-
-        public static string NewFolder()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            return folder;
-        }
     }
 }

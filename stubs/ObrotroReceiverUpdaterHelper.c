@@ -32,8 +32,7 @@ int GetAutoUpdatePolicyOwner(void)
 void WriteUILog(const uint16_t *log)
 {
     size_t n = wide_length(log), size = n * 4 + 1;
-    char *line;
-    line = malloc(size);
+    char *line = malloc(size);
     line[convert("UTF-8", "UTF-16LE", (char *)log, n * 2, line, size - 1)] = 0;
     fprintf(stderr, "%s\n", line);
     free(line);

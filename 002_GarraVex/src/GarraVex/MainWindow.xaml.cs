@@ -56,8 +56,8 @@ namespace GarraVex
             if (failedInstallersCount > 0)
             {
                 failed_expander.Visibility = Visibility.Visible;
-                // Only the plural text takes a count; the singular text is used as is.
-                failed_expander_header.Text = failedInstallersCount > 1 ? String.Format(GarraVex.Resources.Resource.FailedInstallsHeader, failedInstallersCount.ToString()) : GarraVex.Resources.Resource.FailedInstallHeader;
+                // The plural text takes the count; the singular text takes the plugin's name as its row shows it.
+                failed_expander_header.Text = failedInstallersCount > 1 ? String.Format(GarraVex.Resources.Resource.FailedInstallsHeader, failedInstallersCount.ToString()) : String.Format(GarraVex.Resources.Resource.FailedInstallHeader, new PluginDataBindingModel(FailedInstallers[0]).PluginNameDetails);
                 failed_dtg.DataContext = FailedInstallers.ConvertAll(delegate (Installer x)
                 {
                     return new PluginDataBindingModel(x);
@@ -67,7 +67,7 @@ namespace GarraVex
             if (successfulInstallersCount > 0)
             {
                 success_expander.Visibility = Visibility.Visible;
-                success_expander_header.Text = successfulInstallersCount > 1 ? String.Format(GarraVex.Resources.Resource.SuccessInstallsHeader, successfulInstallersCount.ToString()) : GarraVex.Resources.Resource.SuccessInstallHeader;
+                success_expander_header.Text = successfulInstallersCount > 1 ? String.Format(GarraVex.Resources.Resource.SuccessInstallsHeader, successfulInstallersCount.ToString()) : String.Format(GarraVex.Resources.Resource.SuccessInstallHeader, new PluginDataBindingModel(SuccessfulInstallers[0]).PluginNameDetails);
                 success_dtg.DataContext = SuccessfulInstallers.ConvertAll(delegate (Installer x)
                 {
                     return new PluginDataBindingModel(x);

@@ -23,7 +23,7 @@ namespace Tests
                 Helper helper = Helper.GetFeatureFlagHelper();
                 Status untouched = Status.FLAG_FOUND;
                 var plugins = new Dictionary<string, bool>();
-                helper.GetPluginsFeatureFlagStatus(new List<string> { "FF_JOB_OFF" }, ref plugins);
+                helper.GetPluginsFeatureFlagStatus(new List<string> { "FF_JOB_OFF", "FF_JOB_OFF" }, ref plugins);
                 var before = new object[] { helper.isAuthmanLiteEnabled(), helper.isAccountMigrationEnabled(), helper.GetUpdaterChannelingConfig(),
                     helper.GetSelectedUpdaterChannelFromLD(), helper.getFeatureFlagStringValue("FF_JOB_TEXT", ref untouched), untouched, plugins["FF_JOB_OFF"] };
 
@@ -71,9 +71,22 @@ namespace Tests
         }
 
         [Fact]
-        public void InitFailsForAFolderWithoutTheLibrary()
+        public void InitFailsForAFolderWithoutTheLibraryEvenWhenTheWorkingDirectoryHasOne()
         {
-            Assert.Equal(false, Fresh.Run(() => Fresh.Return(Helper.GetFeatureFlagHelper().Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()))))[0]);
+            string work = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), before = Environment.CurrentDirectory;
+            Directory.CreateDirectory(Path.Combine(work, Helper.Receiver));
+            File.Copy(Path.Combine(Fresh.Stubs, "FeatureFlagHelper.dll"), Path.Combine(work, Helper.Receiver, "FeatureFlagHelper.dll"));
+            Environment.CurrentDirectory = work;
+            try
+            {
+                Assert.Equal(false, Fresh.Run(() => Fresh.Return(Helper.GetFeatureFlagHelper().Init(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()))))[0]);
+                Assert.Equal(false, Fresh.Run(() => Fresh.Return(Helper.GetFeatureFlagHelper().Init("")))[0]);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = before;
+                Directory.Delete(work, true);
+            }
         }
     }
 }

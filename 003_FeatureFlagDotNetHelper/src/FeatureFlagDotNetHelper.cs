@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
 using System.Text;
 using System.Runtime.InteropServices;
 
@@ -321,10 +322,13 @@ namespace FeatureFlagDotNetHelper
                         string installDirectory = GetInstallPath();
                         // Example: an install folder of "C:\Prog\App\" gives
                         // "C:\Prog\App\Receiver\FeatureFlagHelper.dll". The registry value
-                        // therefore needs its own trailing separator. With an empty install path
-                        // this becomes the relative "Receiver\FeatureFlagHelper.dll".
-                        string folderpath = installDirectory + Receiver + FeatureFlagHelperDLL;
-                        _hFeatureFlagHelper = LoadLibrary(folderpath);
+                        // therefore needs its own trailing separator. An empty install path loads
+                        // nothing here and leaves the load to the fallbacks.
+                        if (!string.IsNullOrEmpty(installDirectory))
+                        {
+                            string folderpath = installDirectory + Receiver + FeatureFlagHelperDLL;
+                            _hFeatureFlagHelper = LoadLibrary(folderpath);
+                        }
                     }
                     else
                     {
@@ -333,15 +337,16 @@ namespace FeatureFlagDotNetHelper
                         // backslash yields a doubled separator.
                         _hFeatureFlagHelper = LoadLibrary(path + FeatureFlagHelperDLL);
                     }                                       
-                    // Fallbacks use relative paths, which Windows resolves against the current
-                    // directory. The first covers a process started from a sibling folder of
-                    // Receiver, the second a process started from its parent.
+                    // Fallbacks are resolved against the application base directory, not the
+                    // current directory. The first covers an application in a sibling folder of
+                    // Receiver, the second an application in its parent.
                     if (_hFeatureFlagHelper == IntPtr.Zero)
                     {
-                        _hFeatureFlagHelper = LoadLibrary(@"..\Receiver\FeatureFlagHelper.dll");
+                        string baseDir = AppDomain.CurrentDomain.BaseDirectory;
+                        _hFeatureFlagHelper = LoadLibrary(Path.GetFullPath(Path.Combine(baseDir, @"..\Receiver\FeatureFlagHelper.dll")));
                         if (_hFeatureFlagHelper == IntPtr.Zero)
                         {
-                            _hFeatureFlagHelper = LoadLibrary(@"Receiver\FeatureFlagHelper.dll");
+                            _hFeatureFlagHelper = LoadLibrary(Path.GetFullPath(Path.Combine(baseDir, @"Receiver\FeatureFlagHelper.dll")));
                         }
                     }
                     // All exports are looked up before any delegate is created, so a library
@@ -1149,7 +1154,7 @@ namespace FeatureFlagDotNetHelper
             {
                 // Assigns a new dictionary through ref, so other references to the caller's
                 // original dictionary do not see these entries.
-                dictOfPlugins = pluginIds.ToDictionary(pluginId => pluginId, pluginId => true);
+                dictOfPlugins = pluginIds.Distinct().ToDictionary(pluginId => pluginId, pluginId => true);
             }
         }
 

@@ -65,9 +65,17 @@ namespace NativeReceiverUpdaterHelper
                 // copy Auto update related files to temp location for non-admin 
                 StringBuilder tempLocPath = new StringBuilder("", 260);
                 // The native call writes the folder it copied the updater files to into
-                // tempLocPath, up to the builder's capacity.
-                NativeUpdaterHelper.CopyAUBinariesToTempLoc(tempLocPath);
-                AdminCheckForUpdates(tempLocPath.ToString());
+                // tempLocPath, up to the builder's capacity, and returns 0 on success. After a
+                // failed copy the updater is not started.
+                int copyResult = NativeUpdaterHelper.CopyAUBinariesToTempLoc(tempLocPath);
+                if (copyResult == 0)
+                {
+                    AdminCheckForUpdates(tempLocPath.ToString());
+                }
+                else
+                {
+                    NativeUpdaterHelper.WriteUILog($"Error occured while copying updater binaries to temp location {copyResult}");
+                }
             }
         }
         /// <summary>

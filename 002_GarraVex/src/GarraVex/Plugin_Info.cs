@@ -32,9 +32,7 @@ namespace GarraVex
             {
                 // Any error, such as a missing file or malformed JSON, is logged and turned into
                 // null, which the window treats as nothing to show.
-                string CredFilePath = GetPluginInfoJsonPath();
-                PluginInstallInfo pluginInstallInfo = JsonConvert.DeserializeObject<PluginInstallInfo>(File.ReadAllText(CredFilePath));
-                return pluginInstallInfo;
+                return JsonConvert.DeserializeObject<PluginInstallInfo>(File.ReadAllText(GetPluginInfoJsonPath()));
             }
             catch (Exception ex)
             {
@@ -63,9 +61,7 @@ namespace GarraVex
                 FileLocation = Path.GetTempPath();
             }
 
-            string FilePath = Path.Combine(FileLocation, "ObrotroPluginInstallInfo.json");
-
-            return FilePath;
+            return Path.Combine(FileLocation, "ObrotroPluginInstallInfo.json");
         }
     }
 

@@ -15,22 +15,22 @@ namespace Tests
         {
             object[] r = Fresh.Run(() =>
             {
-                Environment.SetEnvironmentVariable("FF_JOB_ON", "1");
-                Environment.SetEnvironmentVariable("FF_JOB_TEXT", "hello");
-                Environment.SetEnvironmentVariable("FF_JOB_NUMBER", "42");
+                Environment.SetEnvironmentVariable("FF_FLAG_ON", "1");
+                Environment.SetEnvironmentVariable("FF_FLAG_TEXT", "hello");
+                Environment.SetEnvironmentVariable("FF_FLAG_NUMBER", "42");
                 Environment.SetEnvironmentVariable("isAccountMigrationEnabled", "1");
                 Environment.SetEnvironmentVariable("GetUpdaterChannelingConfig", "3");
                 Helper helper = Helper.GetFeatureFlagHelper();
                 Status untouched = Status.FLAG_FOUND;
                 var plugins = new Dictionary<string, bool>();
-                helper.GetPluginsFeatureFlagStatus(new List<string> { "FF_JOB_OFF", "FF_JOB_OFF" }, ref plugins);
+                helper.GetPluginsFeatureFlagStatus(new List<string> { "FF_FLAG_OFF", "FF_FLAG_OFF" }, ref plugins);
                 var before = new object[] { helper.isAuthmanLiteEnabled(), helper.isAccountMigrationEnabled(), helper.GetUpdaterChannelingConfig(),
-                    helper.GetSelectedUpdaterChannelFromLD(), helper.getFeatureFlagStringValue("FF_JOB_TEXT", ref untouched), untouched, plugins["FF_JOB_OFF"] };
+                    helper.GetSelectedUpdaterChannelFromLD(), helper.getFeatureFlagStringValue("FF_FLAG_TEXT", ref untouched), untouched, plugins["FF_FLAG_OFF"] };
 
                 bool init = helper.Init(Fresh.Stubs);
                 Status on = Status.FLAG_NOTFOUND, missing = Status.FLAG_FOUND, text = Status.FLAG_NOTFOUND, number = Status.FLAG_NOTFOUND;
-                Fresh.Return(before, init, helper.isFeatureEnabled("FF_JOB_ON", ref on), on, helper.isFeatureEnabled("FF_JOB_MISSING", ref missing), missing,
-                    helper.getFeatureFlagStringValue("FF_JOB_TEXT", ref text), text, helper.getFeatureFlagDwordValue("FF_JOB_NUMBER", ref number), number,
+                Fresh.Return(before, init, helper.isFeatureEnabled("FF_FLAG_ON", ref on), on, helper.isFeatureEnabled("FF_FLAG_MISSING", ref missing), missing,
+                    helper.getFeatureFlagStringValue("FF_FLAG_TEXT", ref text), text, helper.getFeatureFlagDwordValue("FF_FLAG_NUMBER", ref number), number,
                     helper.isAccountMigrationEnabled(), helper.GetUpdaterChannelingConfig());
             });
             Assert.Equal(new object[] { true, false, 0, 1, "", Status.FLAG_FOUND, true }, r[0]);
